@@ -30,7 +30,7 @@ namespace DraraVex
 			if (Application.Current.IsRunningOutOfBrowser == true)
 			{
 				cameraUID = 873;
-				hostName = "203.0.113.10";
+				hostName = Environment.GetEnvironmentVariable("DRARAVEX_HOST") ?? "203.0.113.10";
 			}
 			else
 			{
