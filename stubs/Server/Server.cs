@@ -24,7 +24,10 @@ class Server
 			string[] w = line.Split(' ');
 			try
 			{
-				Send(opened[w[0]], w[1] == "VideoOn" ? "VideoOn\n" + MediaOpen(w[0]) : w[1]);
+				StreamWriter writer = opened[w[0]];
+				Send(writer, w[1]);
+				if (w[1] == "VideoOn")
+					Send(writer, MediaOpen(w[0]));
 			}
 			catch (Exception e)
 			{
